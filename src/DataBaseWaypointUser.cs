@@ -86,15 +86,12 @@ public class DataBaseWaypointUser : MonoBehaviour
         if (stopTrigger == true)
         {
 
-            // Any value set here is then replaced by the reverse branch below, so speedup alone
-            // never changes the target.
+            // A car behind: drive on at speed; one close ahead: reverse; otherwise back off.
             if (speedup == true)
             {
                 currentspeedWouldBe = speed;
             }
-
-
-            if (reverse == true)
+            else if (reverse == true)
             {
                 currentspeedWouldBe = -speed;
             }

@@ -109,9 +109,9 @@ public class GenerateCar : MonoBehaviour
 
     void SelectRandomSection() //get info about The section the car will be
     {
-        // The upper bound is exclusive, so section IDs 1 to sectionCount-1 are drawn; with one
-        // section, 1 is still returned.
-        randomSectionID = UnityEngine.Random.Range(1, (sectionCount));
+        // The upper bound is exclusive, so sectionCount + 1 draws every section ID from 1 to
+        // sectionCount.
+        randomSectionID = UnityEngine.Random.Range(1, (sectionCount + 1));
 
         using (var connecton = new SqliteConnection(dataBaseName))
         {

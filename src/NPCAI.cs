@@ -55,15 +55,15 @@ public class NPCAI : MonoBehaviour
     }
 
     /// <summary>
-    /// Random.Range with ints excludes the upper bound, so with 5 points only IDs 1 to 4 are
-    /// picked. If no row matches, the zero vector is returned.
+    /// Random.Range with ints excludes the upper bound, so pointCount + 1 picks every ID from 1 to
+    /// pointCount. If no row matches, the zero vector is returned.
     /// </summary>
     public Vector3 GetRandomPointPos()
     {
         Vector3 pointPos = new Vector3(0, 0, 0);
 
         //Select a random point from database
-        int randPoint = UnityEngine.Random.Range(1, pointCount);
+        int randPoint = UnityEngine.Random.Range(1, pointCount + 1);
 
         using (var connection = new SqliteConnection(dataBaseName))
         {

@@ -105,7 +105,7 @@ public class NPCGenerator : MonoBehaviour
         Vector3 pointPos = new Vector3(0, 0, 0);
 
         //Select a random point from database
-        int randPoint = UnityEngine.Random.Range(1, pointCount);
+        int randPoint = UnityEngine.Random.Range(1, pointCount + 1);
 
         using (var connection = new SqliteConnection(dataBaseName))
         {

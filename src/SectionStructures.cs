@@ -21,5 +21,5 @@ public class Direction
 [System.Serializable]
 public class Streets
 {
-    public List<Direction> Street;
+    public List<Direction> Street = new List<Direction>();
 }

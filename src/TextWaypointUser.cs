@@ -206,6 +206,13 @@ public class TextWaypointUser : MonoBehaviour
         {
             dif = transform.position - other.transform.position;
             stopTrigger = true;
+
+            // A car more than MIDDLE ahead is passed by turning away from its side; a closer one
+            // sets neither flag, so this car creeps backwards.
+            float ahead = Vector3.Dot(-dif, transform.forward);
+            float side = Vector3.Dot(-dif, transform.right);
+            turnRight = ahead > MIDDLE && side < 0;
+            turnLeft = ahead > MIDDLE && side > 0;
         }
     }
 

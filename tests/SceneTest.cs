@@ -70,6 +70,67 @@ public abstract class SceneTest : IDisposable
         baker.CreateConectionsDB();
     }
 
+    /// <summary>
+    /// Enters a Conections row as a user does by hand; missing next sections are NULL.
+    /// </summary>
+    protected static void Connect(int start, params int[] next)
+    {
+        using (var connection = new SqliteConnection("URI=file:Streets.db"))
+        {
+            connection.Open();
+            using (var command = connection.CreateCommand())
+            {
+                command.CommandText = "INSERT INTO Conections (StartSectionID, SectionTwoID, SectionThreeID, SectionFourID) VALUES (@start, @two, @three, @four);";
+                command.Parameters.AddWithValue("@start", start);
+                command.Parameters.AddWithValue("@two", next.Length > 0 ? next[0] : DBNull.Value);
+                command.Parameters.AddWithValue("@three", next.Length > 1 ? next[1] : DBNull.Value);
+                command.Parameters.AddWithValue("@four", next.Length > 2 ? next[2] : DBNull.Value);
+                command.ExecuteNonQuery();
+            }
+        }
+    }
+
+    /// <summary>
+    /// A car body on the car layer with a Rigidbody, its vision trigger on child 0.
+    /// </summary>
+    protected static GameObject MakeCar(string name, GameObject parent, float x, float z)
+    {
+        GameObject car = Make(name, parent, x, 0, z);
+        car.layer = 3;
+        car.AddComponent<Rigidbody>();
+        car.AddComponent<BoxCollider>();
+        var vision = Make("Vision", car, x, 0, z).AddComponent<BoxCollider>();
+        vision.isTrigger = true;
+        vision.size = new Vector3(2, 1, 4);
+        vision.center = new Vector3(0, 0, 1);
+        return car;
+    }
+
+    /// <summary>
+    /// A database car as GenerateCar's template holds it, with its waypoint template and holder.
+    /// </summary>
+    protected static DataBaseWaypointUser AddDriver(GameObject car, int section)
+    {
+        var driver = car.AddComponent<DataBaseWaypointUser>();
+        driver.currentSection = section;
+        driver.waypointSource = Make("WaypointSource");
+        driver.waypointHolder = Make("waypointHolder");
+        return driver;
+    }
+
+    /// <summary>
+    /// Bakes PointsOfInterrests.db from a parent at x = 0 and a child at x = 5.
+    /// </summary>
+    protected static void BakePoints()
+    {
+        GameObject points = Make("Points");
+        Make("Point", points, 5, 0, 0);
+        var baker = Make("PointBaker").AddComponent<CharacterPointDataBase>();
+        baker.parrentOfPoints = points;
+        baker.CreateDBPoints();
+        baker.fillPointDB();
+    }
+
     protected static List<object[]> Rows(string file, string query)
     {
         var rows = new List<object[]>();
