@@ -72,7 +72,7 @@ namespace UnityEngine
     public static class Application
     {
         /// <summary>
-        /// Ends PlayerLoop.Run after the current frame.
+        /// Stops the player loop after the current frame.
         /// </summary>
         public static void Quit() => PlayerLoop.quit = true;
     }

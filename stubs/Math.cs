@@ -160,7 +160,12 @@ namespace UnityEngine
 
     public static class Random
     {
-        static readonly System.Random generator = new System.Random();
+        static System.Random generator = new System.Random();
+
+        /// <summary>
+        /// Starts the sequence again from a seed, so that a run can be repeated.
+        /// </summary>
+        public static void InitState(int seed) => generator = new System.Random(seed);
 
         /// <summary>
         /// max is left out; min when max is not above it.
