@@ -56,24 +56,38 @@ public class StreetCarTests : SceneTest
     }
 
     [Fact]
-    public void DatabaseCarTakesItsNextSectionAndIsRemovedAtADeadEnd()
+    public void DatabaseCarsTakeARandomNextSectionAndAreRemovedAtADeadEnd()
     {
         BakeStreets(MakeStreets());
-        Connect(1, 2);
+        Connect(1, 2, 3);
         Connect(2);
-        DataBaseWaypointUser driver = AddDriver(MakeCar("Car", null, 0, 0), 1);
-        GameObject holder = driver.waypointHolder;
-
-        var sections = new List<int>();
-        for (int frame = 0; frame < 500 && driver; frame++)
+        Connect(3);
+        var drivers = Enumerable.Range(0, 16).Select(i =>
         {
-            sections.Add(driver.currentSection);
+            GameObject car = MakeCar("Car", null, 0, 0);
+            car.layer = 0;
+            return AddDriver(car, 1);
+        }).ToArray();
+        var holders = drivers.Select(driver => driver.waypointHolder).ToArray();
+
+        var sections = drivers.Select(driver => new HashSet<int>()).ToArray();
+        for (int frame = 0; frame < 600 && drivers.Any(driver => driver); frame++)
+        {
             PlayerLoop.Run(1);
+            for (int i = 0; i < drivers.Length; i++)
+            {
+                if (drivers[i])
+                {
+                    sections[i].Add(drivers[i].currentSection);
+                }
+            }
         }
 
-        Assert.Equal(new[] { 1, 2 }, sections.Distinct());
-        Assert.False(driver);
-        Assert.False(holder);
+        Assert.All(sections, seen => Assert.True(seen.SetEquals(new[] { 1, 2 }) || seen.SetEquals(new[] { 1, 3 })));
+        Assert.Contains(sections, seen => seen.Contains(2));
+        Assert.Contains(sections, seen => seen.Contains(3));
+        Assert.All(drivers, driver => Assert.False(driver));
+        Assert.All(holders, holder => Assert.False(holder));
     }
 
     [Fact]
@@ -87,8 +101,15 @@ public class StreetCarTests : SceneTest
         PlayerLoop.Run(15);
         Assert.True(car.transform.position.z < -0.5f);
 
-        other.transform.position = car.transform.position - new Vector3(0, 0, 1.2f);
+        other.SetActive(false);
+        float before = car.transform.position.z;
         PlayerLoop.Run(15);
-        Assert.True(car.transform.position.z > 0.5f);
+        Assert.True(car.transform.position.z > before + 1);
+
+        other.transform.position = car.transform.position - new Vector3(0, 0, 1.2f);
+        other.SetActive(true);
+        before = car.transform.position.z;
+        PlayerLoop.Run(15);
+        Assert.True(car.transform.position.z > before + 1);
     }
 }
