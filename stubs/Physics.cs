@@ -81,7 +81,7 @@ namespace UnityEngine
         {
             hitInfo = new RaycastHit { distance = float.MaxValue };
             Vector3 d = direction.normalized;
-            foreach (BoxCollider box in Boxes().Where(box => (layerMask & (1 << box.gameObject.layer)) != 0))
+            foreach (BoxCollider box in PlayerLoop.Active<BoxCollider>().Where(box => (layerMask & (1 << box.gameObject.layer)) != 0))
             {
                 box.Bounds(out Vector3 min, out Vector3 max);
                 float near = 0;
@@ -117,26 +117,19 @@ namespace UnityEngine
             return near <= far;
         }
 
-        static List<BoxCollider> Boxes()
-        {
-            return PlayerLoop.objects.Where(gameObject => gameObject && gameObject.activeInHierarchy)
-                .SelectMany(gameObject => gameObject.components).OfType<BoxCollider>().ToList();
-        }
-
         /// <summary>
         /// Moves the bodies, then sends OnTriggerEnter, OnTriggerStay and OnTriggerExit for each
         /// trigger box and a box of another body.
         /// </summary>
         internal static void Step()
         {
-            foreach (Rigidbody body in PlayerLoop.objects.Where(gameObject => gameObject && gameObject.activeInHierarchy)
-                .Select(gameObject => gameObject.GetComponent<Rigidbody>()).Where(body => body != null))
+            foreach (Rigidbody body in PlayerLoop.Active<Rigidbody>())
             {
                 body.velocity *= Math.Max(0, 1 - body.drag * Time.deltaTime);
                 body.transform.position += body.velocity * Time.deltaTime;
             }
 
-            List<BoxCollider> boxes = Boxes();
+            List<BoxCollider> boxes = PlayerLoop.Active<BoxCollider>();
             var now = new HashSet<(BoxCollider, BoxCollider)>();
             foreach (BoxCollider trigger in boxes.Where(box => box.isTrigger))
             {
