@@ -109,18 +109,21 @@ public static class Program
                     command.ExecuteNonQuery();
                 }
             }
+        }
 
-            foreach (string table in new[] { "WayPoints", "Sections", "Conections" })
+        foreach (string table in new[] { "Streets.db WayPoints", "Streets.db Sections", "Streets.db Conections", "PointsOfInterrests.db Points" })
+        {
+            string[] fileAndTable = table.Split(' ');
+            using (var connection = new SqliteConnection("URI=file:" + fileAndTable[0]))
             {
+                connection.Open();
                 using (var command = connection.CreateCommand())
                 {
-                    command.CommandText = "SELECT COUNT(*) FROM " + table;
-                    Console.WriteLine($"Streets.db {table}: {command.ExecuteScalar()} rows");
+                    command.CommandText = "SELECT COUNT(*) FROM " + fileAndTable[1];
+                    Console.WriteLine($"{table}: {command.ExecuteScalar()} rows");
                 }
             }
         }
-
-        Console.WriteLine($"PointsOfInterrests.db Points: {points.GetComponentsInChildren<Transform>().Length} rows");
 
         GameObject recorder = Make("PathRecorder", null, 5, 0, 5);
         Make("Marker", recorder, 5, 0, 10);
