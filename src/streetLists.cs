@@ -33,22 +33,19 @@ public class streetLists : MonoBehaviour
                 //write down the street name
                 streetList.Street[currentSreet].name = child.name;
 
-                GetDirections(currentSreet);
+                GetDirections(currentSreet, child);
 
                 currentSreet++;
             }
         }
     }
 
-    void GetDirections(int currentStreet)
+    void GetDirections(int currentStreet, Transform parent)
     {
         int currentDirection = 0;
 
-        // The lookup is by name across the whole scene, so two objects with the same name can
-        // resolve to the wrong one.
-        GameObject parent = GameObject.Find(streetList.Street[currentStreet].name);
-
-        Transform[] childs = parent.transform.GetComponentsInChildren<Transform>();
+        // The street's own transform is handed in, as streets may repeat direction names.
+        Transform[] childs = parent.GetComponentsInChildren<Transform>();
 
         streetList.Street[currentStreet].direction = new List<Sections>();
         foreach (Transform child in childs)
@@ -63,7 +60,7 @@ public class streetLists : MonoBehaviour
                 //write down the section group name
                 streetList.Street[currentStreet].direction[currentDirection].name = child.name;
 
-                GetSections(currentStreet, currentDirection);
+                GetSections(currentStreet, currentDirection, child);
 
                 currentDirection++;
             }
@@ -71,15 +68,13 @@ public class streetLists : MonoBehaviour
     }
 
 
-    void GetSections(int currentStreet, int currentDirection)
+    void GetSections(int currentStreet, int currentDirection, Transform parent)
     {
         int currentSection = 0;
 
-        // Sections are gathered from the found direction object, including nested ones, in
+        // Sections are gathered from this direction's own transform, including nested ones, in
         // hierarchy order.
-        GameObject parent = GameObject.Find(streetList.Street[currentStreet].direction[currentDirection].name);
-
-        Transform[] childs = parent.transform.GetComponentsInChildren<Transform>();
+        Transform[] childs = parent.GetComponentsInChildren<Transform>();
 
         streetList.Street[currentStreet].direction[currentDirection].sections = new List<GameObject>();
         foreach (Transform child in childs)

@@ -12,6 +12,8 @@ public class StreetCarTests : SceneTest
     public void StreetListsGroupSectionsByStreetAndDirection()
     {
         GameObject root = MakeStreets();
+        // Streets may repeat a direction name; each keeps its own sections.
+        root.transform.GetChild(1).GetChild(0).name = "DirNorth";
         root.SetActive(false);
         var lists = root.AddComponent<streetLists>();
         root.SetActive(true);
@@ -19,7 +21,7 @@ public class StreetCarTests : SceneTest
         Assert.Equal(new[] { "MainStreet", "SideStreet" }, lists.streetList.Street.Select(street => street.name));
         Assert.Equal("DirNorth", lists.streetList.Street[0].direction.Single().name);
         Assert.Equal(2, lists.streetList.Street[0].direction[0].sections.Count);
-        Assert.Equal("DirEast", lists.streetList.Street[1].direction.Single().name);
+        Assert.Equal("DirNorth", lists.streetList.Street[1].direction.Single().name);
         Assert.Single(lists.streetList.Street[1].direction[0].sections);
     }
 
