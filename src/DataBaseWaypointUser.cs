@@ -289,8 +289,8 @@ public class DataBaseWaypointUser : MonoBehaviour
     }
 
     /// <summary>
-    /// Branch values from an earlier row stay in the fields when a column is NULL, and count only
-    /// says how many were non-null.
+    /// Each non-null column takes the next free choice, so a NULL before it leaves no gap, and
+    /// count says how many were non-null.
     /// </summary>
     private int CheckSectionOptions(IDataReader reader, int sectionChooiceCount)
     {
@@ -302,13 +302,14 @@ public class DataBaseWaypointUser : MonoBehaviour
 
         if (!Convert.IsDBNull(reader["SectionThreeID"]))
         {
-            sectionThree = reader.GetInt32(3);
+            (sectionChooiceCount == 0 ? ref sectionTwo : ref sectionThree) = reader.GetInt32(3);
             sectionChooiceCount += 1;
         }
 
         if (!Convert.IsDBNull(reader["SectionFourID"]))
         {
-            sectionFour = reader.GetInt32(4);
+            (sectionChooiceCount == 0 ? ref sectionTwo
+                : ref (sectionChooiceCount == 1 ? ref sectionThree : ref sectionFour)) = reader.GetInt32(4);
             sectionChooiceCount += 1;
         }
 
@@ -317,8 +318,7 @@ public class DataBaseWaypointUser : MonoBehaviour
 
     private void SelectRandomSectionFromOptions(int sectionChooiceCount) //random choice for the next section
     {
-        // Range with int bounds excludes the upper bound, so choices are 1..count. With only the
-        // fourth column filled, case 1 picks sectionTwo's old value.
+        // Range with int bounds excludes the upper bound, so choices are 1..count.
         int sectionChoosen = UnityEngine.Random.Range(1, (sectionChooiceCount + 1));
 
         switch (sectionChoosen)

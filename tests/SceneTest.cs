@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using Mono.Data.Sqlite;
 using UnityEngine;
 using Xunit;
@@ -73,7 +74,7 @@ public abstract class SceneTest : IDisposable
     /// <summary>
     /// Enters a Conections row as a user does by hand; missing next sections are NULL.
     /// </summary>
-    protected static void Connect(int start, params int[] next)
+    protected static void Connect(int start, params int?[] next)
     {
         using (var connection = new SqliteConnection("URI=file:Streets.db"))
         {
@@ -82,9 +83,9 @@ public abstract class SceneTest : IDisposable
             {
                 command.CommandText = "INSERT INTO Conections (StartSectionID, SectionTwoID, SectionThreeID, SectionFourID) VALUES (@start, @two, @three, @four);";
                 command.Parameters.AddWithValue("@start", start);
-                command.Parameters.AddWithValue("@two", next.Length > 0 ? next[0] : DBNull.Value);
-                command.Parameters.AddWithValue("@three", next.Length > 1 ? next[1] : DBNull.Value);
-                command.Parameters.AddWithValue("@four", next.Length > 2 ? next[2] : DBNull.Value);
+                command.Parameters.AddWithValue("@two", (object)next.ElementAtOrDefault(0) ?? DBNull.Value);
+                command.Parameters.AddWithValue("@three", (object)next.ElementAtOrDefault(1) ?? DBNull.Value);
+                command.Parameters.AddWithValue("@four", (object)next.ElementAtOrDefault(2) ?? DBNull.Value);
                 command.ExecuteNonQuery();
             }
         }

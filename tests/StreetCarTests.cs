@@ -61,8 +61,8 @@ public class StreetCarTests : SceneTest
     public void DatabaseCarsTakeARandomNextSectionAndAreRemovedAtADeadEnd()
     {
         BakeStreets(MakeStreets());
-        Connect(1, 2, 3);
-        Connect(2);
+        Connect(1, 2, null, 3);
+        Connect(2, null, 3);
         Connect(3);
         var drivers = Enumerable.Range(0, 16).Select(i =>
         {
@@ -85,7 +85,7 @@ public class StreetCarTests : SceneTest
             }
         }
 
-        Assert.All(sections, seen => Assert.True(seen.SetEquals(new[] { 1, 2 }) || seen.SetEquals(new[] { 1, 3 })));
+        Assert.All(sections, seen => Assert.True(seen.SetEquals(new[] { 1, 2, 3 }) || seen.SetEquals(new[] { 1, 3 })));
         Assert.Contains(sections, seen => seen.Contains(2));
         Assert.Contains(sections, seen => seen.Contains(3));
         Assert.All(drivers, driver => Assert.False(driver));
