@@ -39,9 +39,8 @@ public class Character_TextWaypointUser : MonoBehaviour
     {
 
         // speedArray entries pair with path entries by index; x scales movement and y rotation.
-        // Both use speedNum, so rotSpeedNum has no effect here.
         float speed = speedNum * textWaypoint[currentPath].speedArray[current].x;
-        float rotspeed = speedNum * textWaypoint[currentPath].speedArray[current].y;
+        float rotspeed = rotSpeedNum * textWaypoint[currentPath].speedArray[current].y;
 
         //check if character is in front of walk waypoint and is desired to  wait 
         if (textWaypoint[currentPath].path[current].gameObject.layer == WAIT_LAYER && Vector3.Distance(transform.position, textWaypoint[currentPath].path[current].transform.position) < STOP_DISTANCE)

@@ -43,6 +43,7 @@ public class NPCAI : MonoBehaviour
         // above.
         if(Vector3.Distance(transform.position, target.position) < 1)
         {
+            Destroy(target.gameObject);
             Destroy(transform.gameObject);
         }
         

@@ -54,7 +54,7 @@ public class TextWaypointUser : MonoBehaviour
 
         //initiate movment verlocity
         float speed = speedNum * textWaypoint[currentPath].speedArray[current].x;
-        float rotSpeed = speedNum * textWaypoint[currentPath].speedArray[current].y;
+        float rotSpeed = rotSpeedNum * textWaypoint[currentPath].speedArray[current].y;
 
         //adjust the transision time for acceleation based on player input
         float moveTime = speedTranisionTime;
