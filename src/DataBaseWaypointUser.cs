@@ -302,18 +302,33 @@ public class DataBaseWaypointUser : MonoBehaviour
 
         if (!Convert.IsDBNull(reader["SectionThreeID"]))
         {
-            (sectionChooiceCount == 0 ? ref sectionTwo : ref sectionThree) = reader.GetInt32(3);
+            SectionOption(sectionChooiceCount) = reader.GetInt32(3);
             sectionChooiceCount += 1;
         }
 
         if (!Convert.IsDBNull(reader["SectionFourID"]))
         {
-            (sectionChooiceCount == 0 ? ref sectionTwo
-                : ref (sectionChooiceCount == 1 ? ref sectionThree : ref sectionFour)) = reader.GetInt32(4);
+            SectionOption(sectionChooiceCount) = reader.GetInt32(4);
             sectionChooiceCount += 1;
         }
 
         return sectionChooiceCount;
+    }
+
+    /// <summary>
+    /// The field that holds choice index (0 to 2), in the order the switch below picks them.
+    /// </summary>
+    private ref int SectionOption(int index)
+    {
+        if (index == 0)
+        {
+            return ref sectionTwo;
+        }
+        if (index == 1)
+        {
+            return ref sectionThree;
+        }
+        return ref sectionFour;
     }
 
     private void SelectRandomSectionFromOptions(int sectionChooiceCount) //random choice for the next section
