@@ -401,7 +401,7 @@ public class DataBaseWaypointUser : MonoBehaviour
 
     private void OnTriggerExit(Collider other)
     {
-        if (other.gameObject.layer == 3)
+        if (other.gameObject.layer == CAR_LAYER)
         {
             stopTrigger = false;
             speedup = false;
