@@ -73,9 +73,9 @@ public class NPCGenerator : MonoBehaviour
         int count = npcPrefabHolder.childCount;
         for (int i = 0; i < count; i++)
         {
-            Transform transform = npcPrefabHolder.transform.GetChild(i);
+            Transform prefab = npcPrefabHolder.transform.GetChild(i);
 
-            NPCList.Add(transform);
+            NPCList.Add(prefab);
         }
     }
 

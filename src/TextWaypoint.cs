@@ -73,11 +73,11 @@ public class TextWaypoint : MonoBehaviour
         List<Transform> pointsList = new List<Transform>();
         for (int i = 0; i < count; i++)
         {
-            Transform transform = parent.transform.GetChild(i);
+            Transform pathPoint = parent.transform.GetChild(i);
 
-            transform.gameObject.layer = layerArray[i];
+            pathPoint.gameObject.layer = layerArray[i];
 
-            pointsList.Add(transform);
+            pointsList.Add(pathPoint);
         }
 
         path = pointsList.ToArray();
