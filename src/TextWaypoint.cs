@@ -58,7 +58,7 @@ public class TextWaypoint : MonoBehaviour
 
     void PlacePoints(Vector3 Pos)
     {
-         GameObject thisPoint = Instantiate(point, Pos, Quaternion.identity, parent.transform);
+        Instantiate(point, Pos, Quaternion.identity, parent.transform);
     }
 
     /// <summary>
