@@ -30,15 +30,15 @@ public class TextWaypoint : MonoBehaviour
         // empty row.
         string[] newLine = { "\r\n", "\r", "\n" };
         char[] seperator = { ',' };
-        string[] lnVector = textFile.text.Split(newLine, System.StringSplitOptions.RemoveEmptyEntries);
+        string[] lines = textFile.text.Split(newLine, System.StringSplitOptions.RemoveEmptyEntries);
         List<Vector2> speedList = new List<Vector2>();
         List<int> layerList = new List<int>();
 
-        for (int i = 0; i < lnVector.Length; i++)
+        for (int i = 0; i < lines.Length; i++)
         {
             // Rows need at least six fields or the parse throws. Floats use the invariant culture
             // so "0.5" parses in any locale.
-            string[] rowSplitted = lnVector[i].Split(seperator, System.StringSplitOptions.None);
+            string[] rowSplitted = lines[i].Split(seperator, System.StringSplitOptions.None);
             float px = float.Parse(rowSplitted[0], CultureInfo.InvariantCulture);
             float py = float.Parse(rowSplitted[1], CultureInfo.InvariantCulture);
             float pz = float.Parse(rowSplitted[2], CultureInfo.InvariantCulture);
