@@ -79,9 +79,9 @@ public class GenerateCar : MonoBehaviour
     {
         // Throws if carList is empty.
         int carchoosen = UnityEngine.Random.Range(0, (carList.Count));
-        GameObject carpre = carList[carchoosen].gameObject;
+        GameObject carPrefab = carList[carchoosen].gameObject;
         Quaternion lookRot = Quaternion.LookRotation(LookPoint - startPos);
-        GameObject newcar = Instantiate(carpre, startPos, lookRot, gameObject.transform);
+        GameObject newcar = Instantiate(carPrefab, startPos, lookRot, gameObject.transform);
         // Templates may be inactive in the holder, so the copy is activated explicitly.
         newcar.SetActive(true);
        
